@@ -89,9 +89,7 @@ namespace AldaVio.JFNumbers
     {
       if (!bci.Checked) return;
 
-      Workspace ws;
-
-      ws = (Workspace)sender;
+      Workspace ws = (Workspace)sender;
 
       if (ws == null) return;
 
@@ -110,12 +108,10 @@ namespace AldaVio.JFNumbers
       bool preferDest = false;
       bool.TryParse(temp, out preferDest);
 
-      Utilities u;
-      u = new Utilities(ws);
+      Utilities u = new Utilities(ws);
 
       Systems systemA = null, systemB = null;
-      SystemsCollection sysc;
-      sysc = new SystemsCollection(ws.CurrentProjectConnection);
+      SystemsCollection sysc = new SystemsCollection(ws.CurrentProjectConnection);
       // Each lookup takes the first system matching both name and location; with no match that end
       // stays null and is not a jackfield.
       sysc.es.IsLazyLoadDisabled = true;
@@ -166,9 +162,8 @@ namespace AldaVio.JFNumbers
           }
         }
 
-        SignalTypes signalType;
         // The signal type lookup result is dereferenced below without a null check.
-        signalType = u.GetSignalTypeByName(e.AddedCable.SignalType);
+        SignalTypes signalType = u.GetSignalTypeByName(e.AddedCable.SignalType);
 
 
         // The name comes from the jackfield end; only when the source is not it, the destination
