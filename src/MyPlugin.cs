@@ -144,13 +144,10 @@ namespace AldaVio.JFNumbers
       if (systemB != null && !String.IsNullOrEmpty(systemB.Flags))
         bJF = systemB.Flags.ToLower() == "jackfield";
 
-      if (!aJF && !bJF) 
-      {
-      }
-      else
+      if (aJF || bJF)
       {
         //Both are JF, then the OR the PreferSource/PreferDest settings.
-        if (aJF & bJF)
+        if (aJF && bJF)
         {
           if (preferSource)
           {
