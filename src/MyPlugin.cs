@@ -146,7 +146,7 @@ namespace AldaVio.JFNumbers
 
       if (aJF || bJF)
       {
-        //Both are JF, then the OR the PreferSource/PreferDest settings.
+        // Both ends are JF: preferSource drops the destination end, preferDest the source end.
         if (aJF && bJF)
         {
           if (preferSource)
